@@ -94,7 +94,7 @@ namespace CGLauncher
 		private static String FalkCityGuidePath()
 		{
 			String msg = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-			msg = msg.Substring(0, msg.LastIndexOf(@"\"));
+			msg = msg.Substring(0, msg.LastIndexOf(Path.DirectorySeparatorChar));
 
 			return msg;
 		}
@@ -143,12 +143,12 @@ namespace CGLauncher
 			StreamWriter streamWriter = null;
 
 			try {
-				string dir = FalkCityGuidePath() + "\\data\\";
+				string dir = Path.Combine(FalkCityGuidePath(), "data");
 				if (!Directory.Exists(dir)) {
 					Directory.CreateDirectory(dir);
 				}
 				// path to file
-				string path = dir + FalkCityGuideFileName;
+				string path = Path.Combine(dir, FalkCityGuideFileName);
 				// delete file if it exist
 				File.Delete(path);
 				fileStream = new FileStream(path, FileMode.OpenOrCreate);
