@@ -93,10 +93,10 @@ namespace CGLauncher
 		}
 		private static String FalkCityGuidePath()
 		{
-			String msg = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
-			msg = msg.Substring(0, msg.LastIndexOf(Path.DirectorySeparatorChar));
+			String path = Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName;
+			path = path.Substring(0, path.LastIndexOf(Path.DirectorySeparatorChar));
 
-			return msg;
+			return path;
 		}
 
 		/* ------------------------------------------------------------------------ */
