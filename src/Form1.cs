@@ -227,9 +227,9 @@ namespace CGLauncher
 				mode = 2;
 				return;
 			}
-			int i = 0;
-			IEnumerator en = null;
-			iRetVal = m_FalkCityGuide.Run(iFlagValue, ref i, ref en);			
+			int poiCount = 0;
+			IEnumerator pois = null;
+			iRetVal = m_FalkCityGuide.Run(iFlagValue, ref poiCount, ref pois);			
 			switch (iRetVal) {
 				case SDKPackage.iPACKAGE_OUTOFMEMORY:
 					MessageBox.Show("Speicher reicht nicht aus, um Falk City Guide zu starten");
@@ -243,8 +243,8 @@ namespace CGLauncher
 				{ 
 					// if no error occured
 					if (iRetVal == 0) {
-						if ( i > 0)	{						
-							SerializeStationList(i, ref en);
+						if ( poiCount > 0)	{						
+							SerializeStationList(poiCount, ref pois);
 							mode = 1;
 							CreateFlagFile("\\get_cg_pois");
 						} else {
