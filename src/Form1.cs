@@ -326,7 +326,7 @@ namespace CGLauncher
 					return IntPtr.Zero;
 				}
 				uint length = (uint)s.Length;
-				uint bytes = (uint)(2 * (1 + length));
+				uint bytes = 2 * (1 + length);
 				IntPtr hlocal = AllocHLocal(bytes);
 				if(hlocal.Equals( IntPtr.Zero )) 
 				{
