@@ -42,10 +42,10 @@ namespace FMI.CityGuide.SDK
 					if (line.Trim().Length == 0) {
 						continue;
 					}
-					string[] f = line.Split(';');
-					stations.Add(new SDKFalkCityGuidePoi(int.Parse(f[0]), f[1],
-						double.Parse(f[2], CultureInfo.InvariantCulture),
-						double.Parse(f[3], CultureInfo.InvariantCulture)));
+					string[] fields = line.Split(';');
+					stations.Add(new SDKFalkCityGuidePoi(int.Parse(fields[0]), fields[1],
+						double.Parse(fields[2], CultureInfo.InvariantCulture),
+						double.Parse(fields[3], CultureInfo.InvariantCulture)));
 				}
 			}
 			return 0;
